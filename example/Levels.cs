@@ -20,33 +20,34 @@ public static class Levels
 
 	static void Game()
 	{
+		var sound = new AudioClip();
 		Camera();
 		new GameObject("Game Variables").AddComponent<GameVariables>();
 		Text("Score").AddComponent<ScoreCounter>();
 		Text("Lives").AddComponent<LivesCounter>();
 		Text("Game Over Text").GetComponent<GUIText>().enabled = false;
 
-		var bigExplosion = Prefab("Big Explosion", "Untagged", 0);
-		var smallExplosion = Prefab("Small Explosion", "Untagged", 0);
+		var bigExplosion = Prefab("Big Explosion");
+		var smallExplosion = Prefab("Small Explosion");
 		var bigAsteroid = Asteroid("Big Asteroid", 1);
 		var smallAsteroid = Asteroid("Small Asteroid", 0.5f);
 
-		var projectile = Prefab("Projectile", "Untagged", 0.2f).AddComponent<Projectile>();
-		projectile.bigBoomSound = new AudioClip();
-		projectile.smallBoomSound = new AudioClip();
+		var projectile = Prefab("Projectile", 0.2f).AddComponent<Projectile>();
+		projectile.bigBoomSound = sound;
+		projectile.smallBoomSound = sound;
 		projectile.bigExplosion = bigExplosion;
 		projectile.smallExplosion = smallExplosion;
 		projectile.smallAsteroid = smallAsteroid;
-		projectile.weaponUpgrade = Prefab("Weapon Upgrade", "PickUp", 0.5f);
+		projectile.weaponUpgrade = Prefab("Weapon Upgrade", 0.5f, "PickUp");
 
-		var enemyProjectile = Prefab("Enemy Projectile", "Untagged", 0.2f);
+		var enemyProjectile = Prefab("Enemy Projectile", 0.2f);
 		enemyProjectile.AddComponent<EnemyProjectile>();
-		var enemy = Prefab("Enemy", "Destroyable", 0.5f);
+		var enemy = Prefab("Enemy", 0.5f, "Destroyable");
 		enemy.AddComponent<AudioSource>();
 		var attack = enemy.AddComponent<EnemyAttack>();
 		attack.enemyProjectile = enemyProjectile;
 		attack.enemyProjectileSpawn = Child(enemy, 0, 0, 1, 0);
-		attack.enemyProjectileSound = new AudioClip();
+		attack.enemyProjectileSound = sound;
 		attack.fireRate = 1;
 
 		var ship = new GameObject("Player");
@@ -62,8 +63,8 @@ public static class Levels
 		player.smallExplosion = smallExplosion;
 		player.bigAsteroid = bigAsteroid;
 		player.smallAsteroid = smallAsteroid;
-		player.projectileSound = new AudioClip();
-		player.shipHitSound = new AudioClip();
+		player.projectileSound = sound;
+		player.shipHitSound = sound;
 		player.weaponUpgradeDuration = 10;
 
 		Spawner(bigAsteroid, -6, 4, 1, 3);
@@ -74,7 +75,6 @@ public static class Levels
 	static void Camera()
 	{
 		var camera = new GameObject("Main Camera");
-		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<Camera>();
 		camera.AddComponent<AudioSource>();
 	}
@@ -86,8 +86,8 @@ public static class Levels
 		return text;
 	}
 
-	// Inactive, so it is never updated itself; Instantiate makes active clones.
-	static GameObject Prefab(string name, string tag, float colliderRadius)
+	// Inactive, so never updated itself; its clones are active.
+	static GameObject Prefab(string name, float colliderRadius = 0, string tag = "Untagged")
 	{
 		var prefab = new GameObject(name) { tag = tag };
 		prefab.SetActive(false);
@@ -99,7 +99,7 @@ public static class Levels
 
 	static GameObject Asteroid(string name, float colliderRadius)
 	{
-		var asteroid = Prefab(name, "Destroyable", colliderRadius);
+		var asteroid = Prefab(name, colliderRadius, "Destroyable");
 		asteroid.AddComponent<Movable>().moveSpeed = 2;
 		asteroid.AddComponent<ScreenLoop>();
 		return asteroid;
@@ -109,7 +109,7 @@ public static class Levels
 	{
 		var child = new GameObject(parent.name + " Spawn").transform;
 		child.parent = parent.transform;
-		child.localPosition = new Vector3(x, y, z);
+		child.localPosition = new(x, y, z);
 		child.localRotation = Quaternion.Euler(0, 0, turn);
 		return child;
 	}
@@ -117,7 +117,7 @@ public static class Levels
 	static void Spawner(GameObject prefab, float x, float y, int minSpawnDelay, int maxSpawnDelay)
 	{
 		var spawner = new GameObject(prefab.name + " Spawner").AddComponent<ObstacleSpawn>();
-		spawner.transform.position = new Vector3(x, y, 0);
+		spawner.transform.position = new(x, y, 0);
 		spawner.newAsteroid = prefab;
 		spawner.minSpawnDelay = minSpawnDelay;
 		spawner.maxSpawnDelay = maxSpawnDelay;

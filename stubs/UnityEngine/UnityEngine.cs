@@ -1,6 +1,5 @@
-// A plain stand-in for the Unity engine, which is not rebuilt here: only the members that the scripts
-// in src/ and the example call, doing the engine's part (objects, transforms, frame loop, collisions,
-// input state, level loading). Nothing is drawn and no sound plays.
+// A plain stand-in for the Unity engine: only the members that the scripts in src/ and the example call,
+// doing the engine's part. Nothing is drawn and no sound plays.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,27 +13,27 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 forward => new Vector3(0, 0, 1);
+		public static Vector3 up => new(0, 1, 0);
+		public static Vector3 right => new(1, 0, 0);
+		public static Vector3 forward => new(0, 0, 1);
 		public static Vector3 operator *(Vector3 v, float f) => From(v.V * f);
 		public static Vector3 operator +(Vector3 a, Vector3 b) => From(a.V + b.V);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => From(a.V - b.V);
-		internal NV V => new NV(x, y, z);
-		internal static Vector3 From(NV v) => new Vector3(v.X, v.Y, v.Z);
+		internal NV V => new(x, y, z);
+		internal static Vector3 From(NV v) => new(v.X, v.Y, v.Z);
 	}
 
 	public struct Quaternion
 	{
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+		public static Quaternion identity => new(0, 0, 0, 1);
 		// Degrees, applied about z, then x, then y.
 		public static Quaternion Euler(float x, float y, float z) => From(NQ.CreateFromYawPitchRoll(y * MathF.PI / 180, x * MathF.PI / 180, z * MathF.PI / 180));
 		public static Quaternion operator *(Quaternion a, Quaternion b) => From(a.Q * b.Q);
 		public static Vector3 operator *(Quaternion q, Vector3 v) => Vector3.From(NV.Transform(v.V, q.Q));
-		internal NQ Q => new NQ(x, y, z, w);
-		internal static Quaternion From(NQ q) { q = NQ.Normalize(q); return new Quaternion(q.X, q.Y, q.Z, q.W); }
+		internal NQ Q => new(x, y, z, w);
+		internal static Quaternion From(NQ q) { q = NQ.Normalize(q); return new(q.X, q.Y, q.Z, q.W); }
 	}
 
 	public struct Color
@@ -64,18 +63,17 @@ namespace UnityEngine
 		public static float time, deltaTime, fixedTime;
 	}
 
-	// Set by the host.
 	public static class Input
 	{
 		public static Vector3 acceleration;
 		public static int touchCount;
-		public static readonly HashSet<string> buttonsHeld = new HashSet<string>();
+		public static readonly HashSet<string> buttonsHeld = new();
 		public static bool GetButton(string buttonName) => buttonsHeld.Contains(buttonName);
 	}
 
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+		static readonly Dictionary<string, int> ints = new();
 		public static int GetInt(string key, int defaultValue) => ints.GetValueOrDefault(key, defaultValue);
 		public static void SetInt(string key, int value) => ints[key] = value;
 		public static void DeleteAll() => ints.Clear();
@@ -83,8 +81,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		// The host registers a builder for each level and stops when quitRequested is set.
-		public static readonly Dictionary<string, Action> levels = new Dictionary<string, Action>();
+		// The host registers each level's builder and stops on quitRequested.
+		public static readonly Dictionary<string, Action> levels = new();
 		public static bool quitRequested;
 		internal static string levelToLoad;
 		public static void LoadLevel(string name) => levelToLoad = name;
@@ -94,7 +92,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static Collider[] OverlapSphere(Vector3 position, float radius) =>
-			Engine.Colliders().Where(c => NV.Distance(c.transform.position.V, position.V) < radius + c.radius).ToArray();
+			Engine.Active<Collider>().Where(c => NV.Distance(c.transform.position.V, position.V) < radius + c.radius).ToArray();
 	}
 
 	public class Object
@@ -133,16 +131,15 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// Takes effect at the end of the frame in which the delay has passed.
-		public static void Destroy(Object obj, float t = 0) => Engine.destroys.Add(((GameObject)obj, Time.time + t));
+		public static void Destroy(Object obj, float t = 0) => Engine.due.Add((Time.time + t, () => Engine.Remove((GameObject)obj)));
 	}
 
 	public class GameObject : Object
 	{
 		public string name, tag = "Untagged";
-		public bool activeSelf { get; private set; } = true;
+		internal bool activeSelf = true;
 		public readonly Transform transform;
-		internal readonly List<Component> components = new List<Component>();
+		internal readonly List<Component> components = new();
 
 		public GameObject(string name)
 		{
@@ -153,12 +150,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) => activeSelf = value;
-		public T AddComponent<T>() where T : Component, new()
-		{
-			var c = new T { gameObject = this };
-			components.Add(c);
-			return c;
-		}
+		public T AddComponent<T>() where T : Component, new() { var c = new T { gameObject = this }; components.Add(c); return c; }
 		public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() where T : Component =>
 			components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
@@ -184,7 +176,7 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		Transform parentTransform;
-		internal readonly List<Transform> children = new List<Transform>();
+		internal readonly List<Transform> children = new();
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 
@@ -200,7 +192,6 @@ namespace UnityEngine
 			set => localPosition = parent == null ? value : Quaternion.From(NQ.Inverse(parent.rotation.Q)) * (value - parent.position);
 		}
 
-		// Kept normalised.
 		public Quaternion rotation
 		{
 			get => parent == null ? localRotation : parent.rotation * localRotation;
@@ -213,12 +204,9 @@ namespace UnityEngine
 		// Turns the forward (z) axis at the point, the up (y) axis as near worldUp as it can go.
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
-			var f = NV.Normalize(worldPosition.V - position.V);
-			var r = NV.Normalize(NV.Cross(worldUp.V, f));
-			if (float.IsNaN(r.X))
-				return;
-			var u = NV.Cross(f, r);
-			rotation = Quaternion.From(NQ.CreateFromRotationMatrix(new System.Numerics.Matrix4x4(r.X, r.Y, r.Z, 0, u.X, u.Y, u.Z, 0, f.X, f.Y, f.Z, 0, 0, 0, 0, 1)));
+			var forward = (worldPosition - position).V;
+			if (NV.Cross(worldUp.V, forward) != NV.Zero)
+				rotation = Quaternion.From(NQ.CreateFromRotationMatrix(System.Numerics.Matrix4x4.CreateWorld(NV.Zero, -forward, worldUp.V)));
 		}
 	}
 
@@ -231,7 +219,7 @@ namespace UnityEngine
 	{
 		internal bool started;
 
-		public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
+		public void Invoke(string methodName, float time) => Engine.due.Add((Time.time + time, () => Call(methodName)));
 
 		internal void Call(string methodName, object value = null)
 		{
@@ -252,26 +240,19 @@ namespace UnityEngine
 
 	public class Material
 	{
-		public Color color = new Color(1, 1, 1);
+		public Color color = new(1, 1, 1);
 	}
 
 	public class Renderer : Component
 	{
-		public Material material = new Material();
-		public bool isVisible
-		{
-			get
-			{
-				var v = Camera.main.WorldToViewportPoint(transform.position);
-				return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
-			}
-		}
+		public Material material = new();
+		public bool isVisible => Camera.main.WorldToViewportPoint(transform.position) is { x: >= 0 and <= 1, y: >= 0 and <= 1 };
 	}
 
 	public class GUIText : Behaviour
 	{
 		public string text;
-		public Color color = new Color(1, 1, 1);
+		public Color color = new(1, 1, 1);
 	}
 
 	// No sound device here: clips are blank and PlayOneShot plays nothing.
@@ -286,29 +267,27 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5, aspect = 1.5f;
-		public static Camera main => Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+		public static Camera main => Engine.Active<Camera>().FirstOrDefault();
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			var d = position - transform.position;
-			return new Vector3(d.x / (2 * orthographicSize * aspect) + 0.5f, d.y / (2 * orthographicSize) + 0.5f, d.z);
+			return new(d.x / (2 * orthographicSize * aspect) + 0.5f, d.y / (2 * orthographicSize) + 0.5f, d.z);
 		}
 	}
 
 	// The host's side: the objects of the loaded level, level loading and the frame loop.
 	public static class Engine
 	{
-		public static readonly List<GameObject> objects = new List<GameObject>();
-		internal static readonly List<(MonoBehaviour target, string method, float time)> invokes = new();
-		internal static readonly List<(GameObject target, float time)> destroys = new();
+		public static readonly List<GameObject> objects = new();
+		// Invokes and destroys, run at the end of the frame in which their time has come.
+		internal static readonly List<(float time, Action action)> due = new();
 		static HashSet<(Collider, Collider)> contacts = new();
 
 		public static void Load(string level)
 		{
 			objects.Clear();
-			invokes.Clear();
-			destroys.Clear();
-			contacts.Clear();
+			due.Clear();
 			Application.levelToLoad = null;
 			Application.levels[level]();
 		}
@@ -318,37 +297,35 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			Time.fixedTime = Time.time;
-			var behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+			var behaviours = Active<MonoBehaviour>().ToList();
 			foreach (var b in behaviours.Where(b => !b.started))
 			{
 				b.started = true;
 				b.Call("Start");
 			}
-			foreach (var b in behaviours.Where(b => b.enabled && b.gameObject.activeInHierarchy))
-				b.Call("Update");
-			var now = Colliders().ToList().SelectMany(a => Physics.OverlapSphere(a.transform.position, a.radius).Where(b => b != a).Select(b => (a, b))).ToHashSet();
+			void Each(string message)
+			{
+				foreach (var b in behaviours.Where(b => b.enabled && b.gameObject.activeInHierarchy))
+					b.Call(message);
+			}
+			Each("Update");
+			var now = Active<Collider>().SelectMany(a => Physics.OverlapSphere(a.transform.position, a.radius).Where(b => b != a).Select(b => (a, b))).ToHashSet();
 			foreach (var (a, b) in now.Except(contacts).ToList())
 				a.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = b.gameObject });
 			contacts = now;
-			foreach (var b in behaviours.Where(b => b.enabled && b.gameObject.activeInHierarchy))
-				b.Call("OnGUI");
-			foreach (var i in invokes.Where(i => i.time <= Time.time).ToList())
+			Each("OnGUI");
+			foreach (var d in due.Where(d => d.time <= Time.time).ToList())
 			{
-				invokes.Remove(i);
-				i.target.Call(i.method);
-			}
-			foreach (var d in destroys.Where(d => d.time <= Time.time).ToList())
-			{
-				destroys.Remove(d);
-				Remove(d.target);
+				due.Remove(d);
+				d.action();
 			}
 			if (Application.levelToLoad != null)
 				Load(Application.levelToLoad);
 		}
 
-		internal static IEnumerable<Collider> Colliders() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>());
+		internal static IEnumerable<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>());
 
-		static void Remove(GameObject o)
+		internal static void Remove(GameObject o)
 		{
 			objects.Remove(o);
 			o.transform.children.ForEach(c => Remove(c.gameObject));
