@@ -162,6 +162,7 @@ public class Tests
 		Place("Projectile", -5, 0);
 		Run(1);
 		Assert.Equal((3, 3), (GameVariables.currScore, Count("Small Asteroid")));
+		Assert.All(Engine.objects.Where(o => o.name == "Small Asteroid(Clone)"), o => Assert.Equal(0, o.transform.position.z));
 	}
 
 	[Fact]
@@ -231,7 +232,6 @@ public class Tests
 		var asteroid = GameObject.Find("Big Asteroid(Clone)").transform;
 		var drift = asteroid.position - new Vector3(-6, 4, 0);
 		var up = asteroid.rotation * Vector3.up;
-		Assert.Equal(0, asteroid.position.z);
 		Assert.Equal(0, drift.x * up.y - drift.y * up.x, 4);
 		Assert.True(drift.x * up.x + drift.y * up.y > 0);
 	}
