@@ -65,7 +65,7 @@ public static class Levels
 		player.smallAsteroid = smallAsteroid;
 		player.projectileSound = sound;
 		player.shipHitSound = sound;
-		player.weaponUpgradeDuration = 10;
+		player.weaponUpgradeDuration = 5;
 
 		Spawner(bigAsteroid, -6, 4, 1, 3);
 		Spawner(bigAsteroid, 6, -4, 2, 4);

@@ -19,7 +19,7 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 			case "press": Input.buttonsHeld.Add(word[1]); break;
 			case "release": Input.buttonsHeld.Remove(word[1]); break;
 			case "touch": Input.touchCount = int.Parse(word[1]); break;
-			case "mouse": GameObject.Find(word[2]).SendMessage(word[1] switch { "enter" => "OnMouseEnter", "exit" => "OnMouseExit", "down" => "OnMouseDown" }); break;
+			case "mouse": GameObject.Find(word[2]).SendMessage(word[1] switch { "enter" => "OnMouseEnter", "exit" => "OnMouseExit", "down" => "OnMouseDown", _ => throw new FormatException() }); break;
 			case "run":
 				for (int i = int.Parse(word[1]); i > 0 && !Application.quitRequested; i--)
 					Engine.Step(1 / 60f);
