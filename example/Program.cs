@@ -41,7 +41,7 @@ static void Print()
 	{
 		var text = o.GetComponent<GUIText>();
 		if (text != null && text.enabled)
-			Console.WriteLine($"{o.name}: {text.text} (colour {text.color.r},{text.color.g},{text.color.b})");
+			Console.WriteLine($"{o.name}: {text.text} (colour {text.color.r * 255:0},{text.color.g * 255:0},{text.color.b * 255:0})");
 		var renderer = o.GetComponent<Renderer>();
 		if (renderer != null)
 			Console.WriteLine($"{o.name} {o.transform.position.x:0.0},{o.transform.position.y:0.0} (alpha {renderer.material.color.a})");

@@ -5,12 +5,12 @@ public class MenuQuit : MonoBehaviour {
 	
 	void OnMouseEnter()
 	{
-		guiText.color = new Color(0,96,192);
+		guiText.color = new Color(0,96/255f,192/255f);
 	}
 	
 	void OnMouseExit()
 	{
-		guiText.color = new Color(255,255,255);
+		guiText.color = new Color(1,1,1);
 	}
 	
 	void OnMouseDown()

@@ -72,13 +72,16 @@ public class Tests
 	}
 
 	[Fact]
-	public void NewGameTintsAndLoadsGameScene()
+	public void MenuItemsTintAndNewGameLoadsGameScene()
 	{
 		Load("MenuScene");
-		Mouse("New Game", "OnMouseEnter");
-		Assert.Equal(192, Text("New Game").color.b);
-		Mouse("New Game", "OnMouseExit");
-		Assert.Equal(255, Text("New Game").color.b);
+		foreach (var item in new[] { "New Game", "Reset", "Quit" })
+		{
+			Mouse(item, "OnMouseEnter");
+			Assert.Equal(96 / 255f, Text(item).color.g);
+			Mouse(item, "OnMouseExit");
+			Assert.Equal(1, Text(item).color.g);
+		}
 		Mouse("New Game", "OnMouseDown");
 		Run(1);
 		Assert.NotNull(GameObject.Find("Player"));
