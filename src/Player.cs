@@ -18,7 +18,7 @@ public class Player : MonoBehaviour {
 	public AudioClip shipHitSound;
 
 	private float timeInvulnerabilityEnds;
-	private bool invulernable = false;
+	private bool invulnerable = false;
 	public float mercyTimeAfterHit = 2f;
 
 	public float weaponUpgradeDuration;
@@ -65,11 +65,11 @@ public class Player : MonoBehaviour {
 
 		// On the frame mercy time ends, this pass restores full alpha before the flag stops
 		// further updates.
-		if(invulernable)
+		if(invulnerable)
 		{
 			if (Time.time > timeInvulnerabilityEnds)
 			{
-				invulernable = false;
+				invulnerable = false;
 			}
 		
 			Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
@@ -78,7 +78,7 @@ public class Player : MonoBehaviour {
 			{
 				Color tempColor = renderer.material.color;
 				
-				if(invulernable == false)
+				if(invulnerable == false)
 				{
 					tempColor.a = 1f;
 				}
@@ -184,7 +184,7 @@ public class Player : MonoBehaviour {
 		// protected.
 		if (Time.time > timeInvulnerabilityEnds)
 		{
-			invulernable = true;
+			invulnerable = true;
 			timeInvulnerabilityEnds = Time.time + mercyTimeAfterHit;
 			GameVariables.currLives--;
 		}
